@@ -48,3 +48,114 @@ public interface ItemService
     [return: System.ServiceModel.MessageParameterAttribute(Name="catalog")]
     System.Threading.Tasks.Task<feedCatalog> getItemsBySourceAndLastUpdateAsync(string sourceCode, string startDate, string endDate);
 }
+
+[System.CodeDom.Compiler.GeneratedCodeAttribute("System.ServiceModel", "4.0.0.0")]
+[System.Xml.Serialization.XmlTypeAttribute(Namespace="http://item.service.external.motivation.obvifen.com/")]
+public partial class feedCatalog
+{
+    public string errorCode;
+    public string errorInformation;
+    [System.Xml.Serialization.XmlElementAttribute("items")]
+    public feedItem[] items;
+}
+
+[System.CodeDom.Compiler.GeneratedCodeAttribute("System.ServiceModel", "4.0.0.0")]
+[System.Xml.Serialization.XmlTypeAttribute(Namespace="http://item.service.external.motivation.obvifen.com/")]
+public partial class feedItem
+{
+    public string brand, brandDescription, brandTerms, categoryOne, categoryTwo, categoryThree, countryOfOrigin,
+        customizationRequiredFlag, estimatedShipping, estimatedShippingDays, modelNumber, fairMarketValue,
+        giftWrapAvailable, itemBulletedFeatures, description, itemLength, itemWidth, itemHeight, itemDimensions,
+        features, keywords, msrp, baseItemNumber, invItemNumber, itemType, itemWarranty, itemWeight,
+        mandatoryShipMethod, priceProtectionLevel, realisticRetail, recommendedSell, twoDayDelivery, subBrand,
+        itemDetailImage, thumbnailImage;
+    [System.Xml.Serialization.XmlElementAttribute("attributes")]
+    public feedItemAttribute[] attributes;
+}
+
+[System.CodeDom.Compiler.GeneratedCodeAttribute("System.ServiceModel", "4.0.0.0")]
+[System.Xml.Serialization.XmlTypeAttribute(Namespace="http://item.service.external.motivation.obvifen.com/")]
+public partial class feedItemAttribute
+{
+    public string addedToCatalogDate, catalogCode, catalogItemNumber, catalogItemStatus, expectedQty, dropShipLeadTime,
+        nonShipLeadTime, mmItemNumber, itemStatus, lastUpdatedDate, onHandQty, onhandStatus, salesTaxCostCategory,
+        shippingCostCategory, stockExpectedDate;
+    public double deliveredSellAmount, itemSellAmount, redemptionFeeAmount, salesTaxAmount, shippingAmount;
+    [System.Xml.Serialization.XmlElementAttribute("abbreviationMapping")]
+    public feedItemAttributeAbbreviation[] abbreviationMapping;
+    [System.Xml.Serialization.XmlElementAttribute("fees")]
+    public feedItemFeeInformation[] fees;
+}
+
+[System.CodeDom.Compiler.GeneratedCodeAttribute("System.ServiceModel", "4.0.0.0")]
+[System.Xml.Serialization.XmlTypeAttribute(Namespace="http://item.service.external.motivation.obvifen.com/")]
+public partial class feedItemAttributeAbbreviation
+{
+    public string abbreviation, attributeType, attributeTypeCode, attributeTypeDisplayText, description, sequence;
+}
+
+[System.CodeDom.Compiler.GeneratedCodeAttribute("System.ServiceModel", "4.0.0.0")]
+[System.Xml.Serialization.XmlTypeAttribute(Namespace="http://item.service.external.motivation.obvifen.com/")]
+public partial class feedItemFeeInformation
+{
+    public string billableComponentCode, catalogCode, catalogItemNumber, componentTypeCode, costingCategory,
+        defaultShipMethod, paxClientFlag, priceListCode, pricingCode, fixedAmt, refundableFlag, taxableFlag, alternateValue;
+}
+
+namespace item.service.external.motivation.obvifen.com
+{
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.ServiceModel", "4.0.0.0")]
+    [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://item.service.external.motivation.obvifen.com/")]
+    public partial class Exception
+    {
+        public string message;
+    }
+}
+
+[System.CodeDom.Compiler.GeneratedCodeAttribute("System.ServiceModel", "4.0.0.0")]
+public partial class ItemServiceClient : System.ServiceModel.ClientBase<ItemService>, ItemService
+{
+    public ItemServiceClient()
+    {
+    }
+    
+    public feedCatalog getItemsBySourceAndCreatedDate(string sourceCode, string createdDate)
+    {
+        return base.Channel.getItemsBySourceAndCreatedDate(sourceCode, createdDate);
+    }
+    
+    public System.Threading.Tasks.Task<feedCatalog> getItemsBySourceAndCreatedDateAsync(string sourceCode, string createdDate)
+    {
+        return base.Channel.getItemsBySourceAndCreatedDateAsync(sourceCode, createdDate);
+    }
+    
+    public feedCatalog getItemsBySourceCode(string sourceCode)
+    {
+        return base.Channel.getItemsBySourceCode(sourceCode);
+    }
+    
+    public System.Threading.Tasks.Task<feedCatalog> getItemsBySourceCodeAsync(string sourceCode)
+    {
+        return base.Channel.getItemsBySourceCodeAsync(sourceCode);
+    }
+    
+    public feedCatalog getItemsBySourceCodeAndCatalogItem(string sourceCode, string catalogItem)
+    {
+        return base.Channel.getItemsBySourceCodeAndCatalogItem(sourceCode, catalogItem);
+    }
+    
+    public System.Threading.Tasks.Task<feedCatalog> getItemsBySourceCodeAndCatalogItemAsync(string sourceCode, string catalogItem)
+    {
+        return base.Channel.getItemsBySourceCodeAndCatalogItemAsync(sourceCode, catalogItem);
+    }
+    
+    public feedCatalog getItemsBySourceAndLastUpdate(string sourceCode, string startDate, string endDate)
+    {
+        return base.Channel.getItemsBySourceAndLastUpdate(sourceCode, startDate, endDate);
+    }
+    
+    public System.Threading.Tasks.Task<feedCatalog> getItemsBySourceAndLastUpdateAsync(string sourceCode, string startDate, string endDate)
+    {
+        return base.Channel.getItemsBySourceAndLastUpdateAsync(sourceCode, startDate, endDate);
+    }
+}

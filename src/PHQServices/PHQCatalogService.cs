@@ -676,7 +676,7 @@ namespace PHQServices
                             // Check if Thumbnail URL provided is just the file name
                             if (!PHQServices.Utilities.GetItemsBySourceCodeHelper.IsURL(itm.thumbnailImage))
                             {
-                                thumbNailImageData = PHQServices.Utilities.GetItemsBySourceCodeHelper.ParseOutImageSpecs(itm.itemDetailImage, this.imageDimensions, "Thumbnail");
+                                thumbNailImageData = PHQServices.Utilities.GetItemsBySourceCodeHelper.ParseOutImageSpecs(itm.thumbnailImage, this.imageDimensions, "Thumbnail");
                                 thumbNailImage = this.imageURL + thumbNailImageData;
                             }
                             else
