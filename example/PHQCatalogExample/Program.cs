@@ -15,11 +15,13 @@ namespace PHQCatalogExample
     /// </summary>
     public static class Program
     {
+        private const string Usage = "usage: PHQCatalogExample items|inventory [name=value ...]";
+
         public static int Main(string[] args)
         {
             if (args.Length == 0 || (args[0] != "items" && args[0] != "inventory"))
             {
-                Console.Error.WriteLine("usage: PHQCatalogExample items|inventory [name=value ...]");
+                Console.Error.WriteLine(Usage);
                 return 1;
             }
 
@@ -35,7 +37,7 @@ namespace PHQCatalogExample
                 int equals = args[i].IndexOf('=');
                 if (equals < 1)
                 {
-                    Console.Error.WriteLine("usage: PHQCatalogExample items|inventory [name=value ...]");
+                    Console.Error.WriteLine(Usage);
                     return 1;
                 }
 
