@@ -443,16 +443,18 @@ namespace PHQServices
         private CatalogSourceItemSearchResult ProcessCatalogRequest(CatalogSourceItemSearchOptions request)
         {
             // Calls the supplier and maps its reply. Supplier faults are turned into TIMEOUT or
-            // SUBSYTEM_EXCEPTION responses. A null reply or any other error is thrown to the
-            // caller.
+            // SUBSYTEM_EXCEPTION responses. A client that cannot be created, a null reply or any
+            // other error is thrown to the caller. The client is closed on every path.
             ItemServiceClient svc = null;
             CatalogSourceItemSearchResult response = null;
             
             try
             {
-                // When the client cannot be created, this empty result is returned without a
-                // status.
+                // Replaced by the helper's response when the supplier reply is mapped.
                 response = new CatalogSourceItemSearchResult();
+
+                // Cleared so that a failed call does not report the reply of an earlier request.
+                this.extResponse = null;
 
                 // This method will initilize all of the services
                 if (this.InitialiseCatalogService(out svc))
@@ -490,9 +492,11 @@ namespace PHQServices
                         }
                         catch (System.Exception ex1)
                         {
-                            // extResponse is not reassigned when the call throws, so the event may
-                            // pick up the error code of an earlier reply on this instance.
                             this.UpdateProviderEvent(Mode.Failure);
+
+                            // The error is reported in a response initialised from this request,
+                            // not in the response of an earlier request on this instance.
+                            this.getItemsBySourceCodeHelper.Initialize(request);
 
                             // A timeout is recognised only by its message text, compared after
                             // trimming and lower-casing. Any other fault is reported as a
@@ -531,6 +535,7 @@ namespace PHQServices
                         catch (System.Exception ex1)
                         {
                             this.UpdateProviderEvent(Mode.Failure);
+                            this.getItemsBySourceCodeHelper.Initialize(request);
 
                             if (ex1.Message != null && ex1.Message.Trim().ToLower().Equals("the operation has timed out"))
                             {
@@ -561,11 +566,30 @@ namespace PHQServices
                         throw new Exception("External response is null.");
                     }
                 }
+                else
+                {
+                    throw new Exception("The supplier client could not be created.");
+                }
             }
             catch (Exception ex)
             {
                 EventServiceHelper.MakeLogEntry("ProcessCatalogRequest", this.providerEvent, AppDomain.CurrentDomain.FriendlyName, ex, Severity.Critical);
                 throw;
+            }
+            finally
+            {
+                if (svc != null)
+                {
+                    try
+                    {
+                        svc.Close();
+                    }
+                    catch
+                    {
+                        // A faulted channel cannot be closed, only aborted.
+                        svc.Abort();
+                    }
+                }
             }
 
             return response;
@@ -800,7 +824,7 @@ namespace PHQServices
                                     attributeOutput.onhandStatus = itemAttr.onhandStatus;
 
                                     // apply overrides
-                                    if (this.overrideDropShipQty && itemAttr.onhandStatus.ToUpper() == "DROPSHIP")
+                                    if (this.overrideDropShipQty && itemAttr.onhandStatus != null && itemAttr.onhandStatus.ToUpper() == "DROPSHIP")
                                     {
                                         // Change DropShip Item status if OverrideDropShipItemStatus is not empty 
                                         if (!string.IsNullOrWhiteSpace(this.overrideDropShipItemStatus))
@@ -1020,15 +1044,10 @@ namespace PHQServices
                             // Loop thorugh the replacement values and replace the fields in the Detailed Message
                             foreach (KeyValuePair<string, string> param in parameters)
                             {
-                                // Keys are replaced without their braces, and then every brace is
-                                // removed. For example, "Missing {RequiredFieldName}" with
-                                // RequiredFieldName=SourceCode becomes "Missing SourceCode".
-                                message = message.Replace(string.Format("{0}", param.Key), param.Value);
-                                // Braces are only stripped when at least one parameter is
-                                // supplied. With null or empty parameters they stay in the
-                                // message.
-                                message = message.Replace("{", "");
-                                message = message.Replace("}", "");
+                                // Each key's placeholder is replaced with its braces. For example,
+                                // "Missing {RequiredFieldName}" with RequiredFieldName=SourceCode
+                                // becomes "Missing SourceCode".
+                                message = message.Replace(string.Format("{{{0}}}", param.Key), param.Value);
                             }
                         }
 

@@ -62,6 +62,9 @@ namespace PHQServices.Tests
             helper.AppendError("7|only two parts", new Dictionary<string, string>());
             Assert.Equal(0, helper.Response.status.StatusCode);
             Assert.Null(helper.Response.status.StatusMessage);
+
+            helper.AppendError("7|Item {Item} is missing from {SourceCode}|Bad item", new Dictionary<string, string> { { "Item", "42" }, { "SourceCode", "SRC1" } });
+            Assert.Equal("Item 42 is missing from SRC1", Assert.Single(helper.Response.status.DetailedMessage));
         }
     }
 }

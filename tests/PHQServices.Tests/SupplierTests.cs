@@ -4,6 +4,8 @@ namespace PHQServices.Tests
     using System.IO;
     using System.Linq;
     using ItemServiceStub;
+    using MarsFramework.Interfaces;
+    using Obvifen.MMS.Entities.Catalog;
     using PHQServices.Utilities;
     using Xunit;
 
@@ -71,9 +73,19 @@ namespace PHQServices.Tests
         [Fact]
         public void UnreachableSupplierIsASubsystemException()
         {
-            var result = Host.Items("SRC1", null, null);
+            using (var service = new PHQCatalogService())
+            {
+                ICatalogImpl catalog = service;
+                using (StartSupplier())
+                {
+                    Assert.Equal(0, catalog.GetItemsBySourceCode(Host.Data(new CatalogSourceItemSearchOptions { sourceCode = "SRC1" })).status.StatusCode);
+                }
 
-            Assert.Equal(int.Parse(Host.Parts(ErrorFields.SUBSYTEM_EXCEPTION)[0]), result.status.StatusCode);
+                var result = catalog.GetItemsBySourceCode(Host.Data(new CatalogSourceItemSearchOptions { sourceCode = "SRC1" }));
+
+                Assert.Equal(int.Parse(Host.Parts(ErrorFields.SUBSYTEM_EXCEPTION)[0]), result.status.StatusCode);
+                Assert.Null(result.catalogFeed);
+            }
         }
 
         [Fact]

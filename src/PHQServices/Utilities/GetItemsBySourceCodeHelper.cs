@@ -61,12 +61,10 @@ namespace PHQServices.Utilities
                 errorDescription = parsedErrorMessag[1];
                 foreach (var parameter in parameters)
                 {
-                    // Each key is replaced as plain text, then braces are stripped. For example,
+                    // Each key's placeholder is replaced with its braces. For example,
                     // "Item {id} missing" with id=42 becomes "Item 42 missing". With no
                     // parameters, the braces stay in the text.
-                    errorDescription = errorDescription.Replace(string.Format("{0}", parameter.Key), parameter.Value);
-                    errorDescription = errorDescription.Replace("{", "");
-                    errorDescription = errorDescription.Replace("}", "");
+                    errorDescription = errorDescription.Replace(string.Format("{{{0}}}", parameter.Key), parameter.Value);
                 }
                 // Replaces any earlier detail list, so only the latest error is kept.
                 Response.status.DetailedMessage = new Collection<string>();
