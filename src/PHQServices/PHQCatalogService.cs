@@ -453,8 +453,10 @@ namespace PHQServices
                 // Replaced by the helper's response when the supplier reply is mapped.
                 response = new CatalogSourceItemSearchResult();
 
-                // Cleared so that a failed call does not report the reply of an earlier request.
+                // Cleared so that a failed call does not report the reply of an earlier request,
+                // and its error goes into a response initialised from this request.
                 this.extResponse = null;
+                this.getItemsBySourceCodeHelper.Initialize(request);
 
                 // This method will initilize all of the services
                 if (this.InitialiseCatalogService(out svc))
@@ -494,10 +496,6 @@ namespace PHQServices
                         {
                             this.UpdateProviderEvent(Mode.Failure);
 
-                            // The error is reported in a response initialised from this request,
-                            // not in the response of an earlier request on this instance.
-                            this.getItemsBySourceCodeHelper.Initialize(request);
-
                             // A timeout is recognised only by its message text, compared after
                             // trimming and lower-casing. Any other fault is reported as a
                             // subsystem exception.
@@ -535,7 +533,6 @@ namespace PHQServices
                         catch (System.Exception ex1)
                         {
                             this.UpdateProviderEvent(Mode.Failure);
-                            this.getItemsBySourceCodeHelper.Initialize(request);
 
                             if (ex1.Message != null && ex1.Message.Trim().ToLower().Equals("the operation has timed out"))
                             {
